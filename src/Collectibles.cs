@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Counts found items; the all-found event is checked each frame by exact equality with the needed
+/// count.
+/// </summary>
+public class Collectibles : MonoBehaviour
+{
+    [Header("Settings")]
+    [SerializeField] private int _numberOfNeededCollectibles = 1;
+    
+    [SerializeField] private int _numberOfCollectedCollectibles;
+
+    [Header("All Found")]
+    [SerializeField] private UnityEvent _onAllFound;
+    
+    private void Update()
+    {
+        if (_numberOfNeededCollectibles == _numberOfCollectedCollectibles)
+        {
+            _onAllFound.Invoke();
+        }
+    }
+
+    public void Collect()
+    {
+        _numberOfCollectedCollectibles++;
+    }
+}
