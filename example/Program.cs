@@ -18,7 +18,7 @@ namespace Example
     {
         public static void Main()
         {
-            Host.NewScene();
+            Host.NewScene("Hall");
             Build.Block("Ground", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40));
             var project = new YarnProject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "door.yarn")));
             var rig = new Rig(new Vector3(0, 1, 0), project);

@@ -13,11 +13,11 @@ public class InputActions
 
     public sealed class PlayerActions
     {
-        public InputAction Move { get; } = new InputAction("Move");
-        public InputAction Look { get; } = new InputAction("Look", "<Mouse>/delta");
-        public InputAction Interact { get; } = new InputAction("Interact", "<Keyboard>/e");
-        public InputAction SkipDialogue { get; } = new InputAction("SkipDialogue", "<Keyboard>/space");
-        public InputAction EndingReturnToMenu { get; } = new InputAction("EndingReturnToMenu", "<Keyboard>/enter");
+        public InputAction Move { get; } = new InputAction();
+        public InputAction Look { get; } = new InputAction(binding: "<Mouse>/delta");
+        public InputAction Interact { get; } = new InputAction(binding: "<Keyboard>/e");
+        public InputAction SkipDialogue { get; } = new InputAction(binding: "<Keyboard>/space");
+        public InputAction EndingReturnToMenu { get; } = new InputAction(binding: "<Keyboard>/enter");
 
         public PlayerActions()
         {

@@ -11,7 +11,7 @@ public abstract class SceneTest
 {
     protected const float Frame = 1 / 60f;
 
-    protected SceneTest() => Host.NewScene();
+    protected SceneTest() => Host.NewScene(GetType().Name);
 
     protected static void Run(float seconds, float frame = Frame)
     {

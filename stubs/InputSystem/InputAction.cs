@@ -12,14 +12,12 @@ namespace UnityEngine.InputSystem
         readonly List<string> bindings = new();
         readonly Dictionary<string, string> compositeParts = new();
 
-        public InputAction(string name = null, string binding = null)
+        public InputAction(string binding = null)
         {
-            this.name = name;
             if (binding != null) bindings.Add(binding);
         }
 
-        public string name { get; }
-        public bool enabled => enabledActions.Contains(this);
+        bool enabled => enabledActions.Contains(this);
 
         /// <summary>Fires in the frame a bound key goes down, while the action is enabled.</summary>
         public event Action<CallbackContext> performed;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -20,9 +21,10 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour target, string method, float at)> invokes = new();
         static float fixedTime;
 
-        /// <summary>Starts an empty scene: no objects, time at zero, no keys held.</summary>
-        public static void NewScene()
+        /// <summary>Starts an empty scene of that name: no objects, time at zero, no keys held.</summary>
+        public static void NewScene(string name)
         {
+            SceneManager.LoadScene(name);
             GameObject.all.Clear();
             coroutines.Clear();
             invokes.Clear();

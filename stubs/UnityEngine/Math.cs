@@ -27,8 +27,6 @@ namespace UnityEngine
             velocity = v;
             return result;
         }
-
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
     public struct Vector3
