@@ -49,13 +49,10 @@ namespace Example
         public readonly Camera Camera;
         public readonly PlayerController Player;
         public readonly CameraController CameraController;
-        public readonly MovementController Movement;
-        public readonly CharacterController Character;
         public readonly GUI Gui;
         public readonly Image FadeImage;
         public readonly TextMeshProUGUI Description, FadeText, Line;
         public readonly DialogueRunner Runner;
-        public readonly InMemoryVariableStorage Storage;
         public readonly AudioSource TypingSound;
 
         public Rig(Vector3 position, YarnProject project = null)
@@ -79,8 +76,8 @@ namespace Example
                 "_crossDot", CrossDot, "_fading", fading);
 
             var dialogue = Build.Child(Body, "Dialogue");
-            Storage = dialogue.AddComponent<InMemoryVariableStorage>();
-            Runner = Build.Add<DialogueRunner>(dialogue, "yarnProject", project, "VariableStorage", Storage);
+            Runner = Build.Add<DialogueRunner>(dialogue, "yarnProject", project, "VariableStorage",
+                dialogue.AddComponent<InMemoryVariableStorage>());
             Line = Build.Child(dialogue, "Line").AddComponent<TextMeshProUGUI>();
             TypingSound = dialogue.AddComponent<AudioSource>();
             var presenter = Build.Add<LinePresenter>(dialogue, "lineText", Line);
@@ -88,11 +85,10 @@ namespace Example
             Runner.dialoguePresenters.Add(presenter);
             var advancer = Build.Add<LineAdvancer>(dialogue, "runner", Runner);
 
-            Character = Body.AddComponent<CharacterController>();
-            Movement = Build.Add<MovementController>(Body, "_characterController", Character);
+            var movement = Build.Add<MovementController>(Body, "_characterController", Body.AddComponent<CharacterController>());
             CameraController = Build.Add<CameraController>(Body, "_body", Body.transform, "_head", head.transform);
             var detector = Build.Add<InteractorDetector>(Body, "_camera", Camera);
-            Player = Build.Add<PlayerController>(Body, "_cameraController", CameraController, "_movementController", Movement,
+            Player = Build.Add<PlayerController>(Body, "_cameraController", CameraController, "_movementController", movement,
                 "_interactorDetector", detector, "_gui", Gui, "_dialogueRunner", Runner, "_lineAdvancer", advancer);
             Body.SetActive(true);
         }
