@@ -22,7 +22,8 @@ namespace Example
             Build.Block("Ground", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40));
             var project = new YarnProject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "door.yarn")));
             var rig = new Rig(new Vector3(0, 1, 0), project);
-            Build.Add<DialogueEventTrigger>(new GameObject("Dialogue events"), "dialogueRunner", rig.Runner);
+            Build.Add<DialogueEventTrigger>(new GameObject("Dialogue events"), "dialogueRunner", rig.Runner)
+                .onDialogueEnd.AddListener(() => rig.Player.StartEndFading("The end"));
 
             var doorObject = Build.Block("Door", new Vector3(0, 1, 5), new Vector3(1.2f, 2, 0.2f));
             var door = Build.Add<Door>(doorObject, "_animator", doorObject.AddComponent<Animator>(),

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Counts found items; the all-found event is checked each frame by exact equality with the needed
-/// count.
+/// count, and fires once.
 /// </summary>
 public class Collectibles : MonoBehaviour
 {
@@ -14,11 +14,14 @@ public class Collectibles : MonoBehaviour
 
     [Header("All Found")]
     [SerializeField] private UnityEvent _onAllFound;
+
+    private bool _isAllFound;
     
     private void Update()
     {
-        if (_numberOfNeededCollectibles == _numberOfCollectedCollectibles)
+        if (_numberOfNeededCollectibles == _numberOfCollectedCollectibles && _isAllFound == false)
         {
+            _isAllFound = true;
             _onAllFound.Invoke();
         }
     }

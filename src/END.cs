@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Raises _onEND in Update once K1, K2 and K3 have all been called, in any order.
+/// Raises _onEND once, in Update, after K1, K2 and K3 have all been called, in any order.
 /// </summary>
 public class END : MonoBehaviour
 {
@@ -13,10 +13,13 @@ public class END : MonoBehaviour
     [SerializeField] private bool _k2;
     [SerializeField] private bool _k3;
 
+    private bool _isEnded;
+
     public void Update()
     {
-        if (_k1 == true && _k2 == true && _k3 == true)
+        if (_k1 == true && _k2 == true && _k3 == true && _isEnded == false)
         {
+            _isEnded = true;
             Action();
         }
     }

@@ -10,6 +10,8 @@ public class Move : MonoBehaviour
     
     public void Moving()
     {
+        if (_cameraMoveCoroutine != null)
+            StopCoroutine(_cameraMoveCoroutine);
         _cameraMoveCoroutine = StartCoroutine(CameraChangePositionCoroutine());
     }
     /// <summary>

@@ -80,14 +80,15 @@ public class PhysicsTests : SceneTest
     {
         Build.Block("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
         var body = new GameObject("Body");
-        body.transform.position = new Vector3(0, 1.5f, 0);
+        body.transform.position = new Vector3(0, 3, 0);
         body.transform.rotation = Quaternion.Euler(0, 90, 0);
         var character = body.AddComponent<CharacterController>();
         var movement = Build.Add<MovementController>(body, "_characterController", character);
         movement.HandleInput(new Vector2(0, 1));
         Run(0.1f);
         Assert.InRange(body.transform.position.x, 0.01f, 0.5f);
-        Assert.True(body.transform.position.y < 1.5f && !character.isGrounded);
+        Assert.InRange(body.transform.position.y, 1.9f, 2.1f);
+        Assert.False(character.isGrounded);
         Run(6);
         Near(new Vector3(body.transform.position.x, 1, 0), body.transform.position);
         movement.ResetMovement();

@@ -98,6 +98,8 @@ public class PlayerTests : SceneTest
         Assert.InRange(rig.FadeImage.color.a, 0.9f, 0.99f);
         Run(4);
         Assert.True(rig.FadeImage.color.a <= 0);
+        Tap(KeyCode.Return);
+        Assert.Equal(nameof(PlayerTests), SceneManager.GetActiveScene().name);
         var standing = rig.Body.transform.position;
         rig.Player.StartEndFading("The end");
         Assert.Equal("The end", rig.FadeText.text);
@@ -155,7 +157,7 @@ public class PlayerTests : SceneTest
         Assert.True(rigs[1].Player.enabled && rigs[1].CameraController.enabled && rigs[1].Gui.gameObject.activeSelf);
 
         Tap(KeyCode.Escape);
-        Assert.False(rigs[1].Player.enabled || animator.GetBool("inside"));
+        Assert.False(rigs[1].Player.enabled || rigs[1].Gui.gameObject.activeSelf || animator.GetBool("inside"));
         Run(1.1f);
         Assert.Equal(0, controller.CurrentLvl);
         Near(levels[0].OriginalCameraPosition, camera.position);
@@ -197,6 +199,7 @@ public class PlayerTests : SceneTest
         Assert.Equal("4??", Slots());
         Tap(KeyCode.Alpha1);
         Tap(KeyCode.Alpha2);
+        Tap(KeyCode.Backspace);
         Assert.Equal("412", Slots());
         Assert.NotEqual(Vector3.zero, input.slots[0].transform.position);
         Run(1.1f);
@@ -204,6 +207,8 @@ public class PlayerTests : SceneTest
 
         Tap(KeyCode.Alpha4);
         Tap(KeyCode.Alpha2);
+        Tap(KeyCode.Alpha7);
+        Tap(KeyCode.Backspace);
         Tap(KeyCode.Alpha7);
         Assert.Equal((1, Color.green), (correct(), input.slots[2].color));
     }
@@ -233,5 +238,12 @@ public class PlayerTests : SceneTest
         qte.EndQTEs();
         Run(5);
         Assert.Equal((1, 2, false), (success(), fail(), qte.IsQteActive()));
+
+        qte.StartQTEs();
+        Run(0.7f);
+        qte.EndQTEs();
+        qte.StartQTEs();
+        Run(1.6f);
+        Assert.Equal(3, fail());
     }
 }

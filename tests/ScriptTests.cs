@@ -54,6 +54,7 @@ public class ScriptTests : SceneTest
         Assert.Equal(0, allFound());
         collectibles.Collect();
         Host.Frame(Frame);
+        Host.Frame(Frame);
         Assert.Equal(1, allFound());
     }
 
@@ -67,6 +68,7 @@ public class ScriptTests : SceneTest
         Host.Frame(Frame);
         Assert.Equal(0, ending());
         end.K2();
+        Host.Frame(Frame);
         Host.Frame(Frame);
         Assert.Equal(1, ending());
     }

@@ -64,7 +64,7 @@ namespace VELVELIA.AppleTrain
         private void ApplyGravity()
         {
             if (_characterController.isGrounded == false)
-                _currentMovement.y = -_gravity * Time.deltaTime;
+                _currentMovement.y = -_gravity;
         }
 
         private void ApplyMovement() => _characterController.Move(_currentMovement * Time.deltaTime);

@@ -137,11 +137,12 @@ namespace VELVELIA.AppleTrain
         }
 
         /// <summary>
-        /// Subscribed permanently, so this works whenever its binding fires, not only at the end.
+        /// Subscribed permanently, but loads the menu only once the ending has started.
         /// </summary>
         private void HandleEndingReturnToMenuInput(InputAction.CallbackContext context)
         {
-            SceneManager.LoadScene("Menu");
+            if (_isEndFadingStart)
+                SceneManager.LoadScene("Menu");
         }
 
         private void HandleDialogueCompleteEvent()

@@ -71,6 +71,10 @@ namespace VELVELIA.AppleTrain
                 // Float overload, so with the defaults any value from 10 to 30 seconds can come
                 // out.
                 float waitTime = Random.Range(_minTimeBetweenEvents, _maxTimeBetweenEvents);
+                // A delay still pending, as after EndQTEs then StartQTEs, is replaced, so one cycle
+                // runs.
+                if (_qteCoroutine != null)
+                    StopCoroutine(_qteCoroutine);
                 _qteCoroutine = StartCoroutine(StartQteAfterDelay(waitTime));
             }
         }

@@ -58,6 +58,7 @@ namespace VELVELIA.AppleTrain
             _allLvls[CurrentLvl].Player.GetComponent<MovementController>().ResetMovement();
             _allLvls[CurrentLvl].Player.enabled = false;
             _allLvls[CurrentLvl].CameraController.enabled = false;
+            _allLvls[CurrentLvl].GUI.SetActive(false);
 
             if (_cameraMoveCoroutine != null)
             {

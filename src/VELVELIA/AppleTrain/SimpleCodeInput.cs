@@ -85,9 +85,13 @@ namespace VELVELIA.AppleTrain
             }
         }
 
+        /// <summary>
+        /// A complete attempt is kept: after a wrong one ResetCode clears it, after the right one it
+        /// stays.
+        /// </summary>
         void RemoveDigit()
         {
-            if (inputCode.Length == 0) return;
+            if (inputCode.Length == 0 || inputCode.Length >= 3) return;
 
             inputCode = inputCode.Substring(0, inputCode.Length - 1);
             UpdateSlots();
