@@ -27,7 +27,7 @@ namespace VELVELIA.AppleTrain
         private InputActions _inputActions;
 
         private bool _isEndFadingStart;
-        private bool _isEndFadingeEnded;
+        private bool _isEndFadingEnded;
 
         #region Public Methods
 
@@ -166,7 +166,7 @@ namespace VELVELIA.AppleTrain
 
                     // OnlyDescription has no action, so it shows the dot cross plus text. The
                     // order matters because ShowDotCross clears the text.
-                    if (_interactorDetector.Detected is OnlyDescription onlyDescription)
+                    if (_interactorDetector.Detected is OnlyDescription)
                     {
                         _gui.ShowDotCross();
                         _gui.SetDescriptionText(interactionDescription);
