@@ -24,7 +24,7 @@ public class Move : MonoBehaviour
         Vector3 startPosition = gameObject.transform.position;
         // The start pose and both targets are sampled once, so moving a target mid-move has no
         // effect.
-        Quaternion cameraTransformRt = gameObject.transform.rotation;
+        Quaternion startRotation = gameObject.transform.rotation;
         Vector3 targetPosition = PlaceForCamera.transform.position;
         Vector3 lookTarget = LookForCamera.transform.position;
         float duration = 1f;
@@ -49,7 +49,7 @@ public class Move : MonoBehaviour
             // while travelling.
             Quaternion targetRotation = Quaternion.LookRotation(lookTarget - cameraTransform.position);
             cameraTransform.rotation = Quaternion.Slerp(
-                cameraTransformRt, 
+                startRotation, 
                 targetRotation, 
                 smoothT
             );
