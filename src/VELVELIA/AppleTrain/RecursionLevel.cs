@@ -24,7 +24,7 @@ namespace VELVELIA.AppleTrain
         [SerializeField] private UnityEvent _onEnter;
 
         [Header("Secondary references")]
-        public Vector3 OriginalCameraPosition = new Vector3(0, 0, 0);
+        public Vector3 OriginalCameraPosition = Vector3.zero;
         public Quaternion OriginalCameraRotation = Quaternion.identity;
 
         public string GetDescription()
@@ -38,9 +38,9 @@ namespace VELVELIA.AppleTrain
             _onEnter?.Invoke();
         }
 
-        public void SetDescription(string _str)
+        public void SetDescription(string description)
         {
-            _description = _str;
+            _description = description;
         }
     }
 }
